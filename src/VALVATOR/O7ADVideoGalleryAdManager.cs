@@ -1,11 +1,12 @@
 using System;
 using UnityEngine;
+using VALVATOR.DORTADEX;
 
 namespace VALVATOR
 {
     /// <summary>
-    /// Wraps the video gallery on the Android handler; its events are raised only by the private
-    /// methods below.
+    /// Wraps the video gallery on the Android handler; its events are raised from the marshaling
+    /// object's ad callbacks.
     /// </summary>
     public class O7ADVideoGalleryAdManager : VALVATORBase
     {
@@ -14,19 +15,23 @@ namespace VALVATOR
 
         private const string MARSHALING_GAME_OBJECT = "[VALVATORMarshalingVideoGalleryManager]";
         private readonly AndroidJavaObject valvaTorManagerAndroid;
+        private readonly O7ADHandler videoGalleryHandler;
 
         ~O7ADVideoGalleryAdManager()
         {
+            if (videoGalleryHandler == null) return;
+            videoGalleryHandler.OnAdLoadSuccess -= VideoGalleryLoaded;
+            videoGalleryHandler.OnAdClosed -= VideoGalleryClosed;
         }
 
         public O7ADVideoGalleryAdManager()
         {
             valvaTorManagerAndroid = new AndroidJavaObject("com.renrebex.talkingtomcandyrun.VALVATORHandler");
+            videoGalleryHandler = VALVATORTypesMarshaling.GetMarshalingComponent<O7ADHandler>(MARSHALING_GAME_OBJECT);
+            videoGalleryHandler.OnAdLoadSuccess += VideoGalleryLoaded;
+            videoGalleryHandler.OnAdClosed += VideoGalleryClosed;
         }
 
-        /// <summary>
-        /// These private methods are not subscribed to any handler in this class.
-        /// </summary>
         private void VideoGalleryLoaded()
         {
             if (OnVideoGalleryLoaded != null)
@@ -35,7 +40,10 @@ namespace VALVATOR
             }
         }
 
-        private void VideoGalleryClosed()
+        /// <summary>
+        /// The rewarded flag is ignored for the gallery.
+        /// </summary>
+        private void VideoGalleryClosed(bool isRewarded)
         {
             if (OnVideoGalleryClosed != null)
             {

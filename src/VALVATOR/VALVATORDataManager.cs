@@ -135,8 +135,7 @@ namespace VALVATOR
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORDataManager.MustShowPrivo()"));
             }
-            // Always returns true; the converted Java value is computed and then discarded.
-            return true;
+            return mustShow;
         }
         
         public string GetPrivacyURL(bool forceDefault)

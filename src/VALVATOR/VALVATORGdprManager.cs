@@ -86,7 +86,7 @@ namespace VALVATOR
 		public bool HaveConsentForProvider(string providerName) {
 			bool returnValue = false;
 
-            returnValue = VALVATORTypesMarshaling.ToBoolean(gdprManagerObject.CallStatic<string>("haveConsentForProvider"));
+            returnValue = VALVATORTypesMarshaling.ToBoolean(gdprManagerObject.CallStatic<string>("haveConsentForProvider", providerName));
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGdprManager.HaveConsentForProvider({0}) = {1}", providerName, returnValue));

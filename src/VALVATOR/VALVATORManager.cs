@@ -12,6 +12,7 @@ namespace VALVATOR
         private const string MARSHALING_GAME_OBJECT = "[VALVATORMarshalingManager]";
 
         private readonly AndroidJavaObject valvaTorManagerAndroid;
+        private readonly VALVATORManagerDelegate managerDelegate;
 
         public event Action<bool> OnGridIsDownloaded;
         public event Action OnReadyToLoadGame;
@@ -19,14 +20,24 @@ namespace VALVATOR
         public VALVATORManager()
         {
             valvaTorManagerAndroid = new AndroidJavaObject("com.renrebex.talkingtomcandyrun.VALVATORHandler");
-            // These run in the constructor before any caller can subscribe, so they reach no
-            // handlers unless the events are subscribed some other way.
-            GridIsDownloaded(true);
-            ReadyToLoadGame();
+            // The native start-up messages arrive on the delegate and are forwarded to the events.
+            managerDelegate = VALVATORTypesMarshaling.GetMarshalingComponent<VALVATORManagerDelegate>(MARSHALING_GAME_OBJECT);
+            managerDelegate.OnGridIsDownloaded += GridIsDownloaded;
+            managerDelegate.OnReadyToLoadGame += ReadyToLoadGame;
         }
 
+        /// <summary>
+        /// De-subscribing of events
+        /// </summary>
         ~VALVATORManager()
         {
+            if (managerDelegate == null)
+            {
+                return;
+            }
+
+            managerDelegate.OnGridIsDownloaded -= GridIsDownloaded;
+            managerDelegate.OnReadyToLoadGame -= ReadyToLoadGame;
         }
 
         /// <summary>
@@ -126,6 +137,39 @@ namespace VALVATOR
             if(OnReadyToLoadGame != null)
             {
                 OnReadyToLoadGame();
+            }
+        }
+
+        /// <summary>
+        /// Receives native messages by method name, so these names must match the native side.
+        /// </summary>
+        private class VALVATORManagerDelegate : MonoBehaviour
+        {
+            public event Action<bool> OnGridIsDownloaded;
+            public event Action OnReadyToLoadGame;
+
+            private void GridIsDownloaded(string isGridDownloaded)
+            {
+                if (VALVATOR_LOG)
+                {
+                    Debug.Log(string.Format("[VALVATOR] VALVATORManagerDelegate.GridIsDownloaded({0})", isGridDownloaded));
+                }
+                if (OnGridIsDownloaded != null)
+                {
+                    OnGridIsDownloaded(VALVATORTypesMarshaling.ToBoolean(isGridDownloaded));
+                }
+            }
+
+            private void ReadyToLoadGame()
+            {
+                if (VALVATOR_LOG)
+                {
+                    Debug.Log("[VALVATOR] VALVATORManagerDelegate.ReadyToLoadGame()");
+                }
+                if (OnReadyToLoadGame != null)
+                {
+                    OnReadyToLoadGame();
+                }
             }
         }
     }

@@ -33,6 +33,7 @@ namespace VALVATOR
             purchaseDelegate.PurchaseSucceeded += PurchaseSucceeded;
             purchaseDelegate.PurchaseFailed += PurchaseFailed;
             purchaseDelegate.PurchasesRestored += PurchasesRestored;
+            purchaseDelegate.LoadedValidIAPProducts += LoadedValidIAPProducts;
             purchaseDelegate.ConfigurationSuccess += ConfigurationSuccess;
             purchaseDelegate.ConfigurationFail += ConfigurationFailed;
         }
@@ -51,6 +52,7 @@ namespace VALVATOR
             purchaseDelegate.PurchaseSucceeded -= PurchaseSucceeded;
             purchaseDelegate.PurchaseFailed -= PurchaseFailed;
             purchaseDelegate.PurchasesRestored -= PurchasesRestored;
+            purchaseDelegate.LoadedValidIAPProducts -= LoadedValidIAPProducts;
             purchaseDelegate.ConfigurationSuccess -= ConfigurationSuccess;
             purchaseDelegate.ConfigurationFail -= ConfigurationFailed;
         }
@@ -237,6 +239,7 @@ namespace VALVATOR
             public event Action<String> PurchaseSucceeded;
             public event Action<String> PurchaseFailed;
             public event Action<String> PurchasesRestored;
+            public event Action<String> LoadedValidIAPProducts;
             public event Action ConfigurationSuccess;
 			public event Action ConfigurationFail;
 
@@ -277,6 +280,18 @@ namespace VALVATOR
                 if(PurchasesRestored != null)
                 {
                     PurchasesRestored(jsonObject);
+                }
+            }
+
+            private void OnLoadedValidIAPProducts(String jsonArray)
+            {
+                if (VALVATOR_LOG)
+                {
+                    Debug.Log(string.Format("[VALVATOR] VALVATORPurchaseDelegate.OnLoadedValidIAPProducts({0})", jsonArray));
+                }
+                if(LoadedValidIAPProducts != null)
+                {
+                    LoadedValidIAPProducts(jsonArray);
                 }
             }
 
