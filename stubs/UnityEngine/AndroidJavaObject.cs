@@ -83,12 +83,13 @@ namespace com.unity3d.player
 
         /// <summary>
         /// Runs one frame for the host: Start on new behaviours, then the messages sent before
-        /// this frame began delivering them. Messages sent while delivering wait for the next one.
+        /// this frame began. Messages sent during the frame wait for the next one.
         /// </summary>
         public static void RunFrame()
         {
+            int count = messages.Count;
             MonoBehaviour.StartNew();
-            for (int count = messages.Count; count > 0; count--)
+            for (; count > 0; count--)
             {
                 var message = messages.Dequeue();
                 var target = GameObject.Find(message[0]);
