@@ -35,14 +35,6 @@ namespace VALVATOR.Example
         }
 
         /// <summary>
-        /// The whole log text of the screen.
-        /// </summary>
-        public string Log
-        {
-            get { return logText.text; }
-        }
-
-        /// <summary>
         /// The log lines added since the last call.
         /// </summary>
         public string[] TakeNewLogLines()
