@@ -82,26 +82,23 @@ namespace VALVATOR
             bool? p11 = default(bool?), bool? p12 = default(bool?), bool? p13 = default(bool?), bool? p14 = default(bool?), 
             bool? p15 = default(bool?))
         {
-            // Comparing a bool? with true is already false for null; the HasValue test changes
-            // nothing.
-            var ip = true;
-            var result = (ulong)0;
-            result |= (uint)(p0 == ip && (p0.HasValue) ? 1 : 0);
-            result |= (uint)(p1 == ip && (p1.HasValue) ? 2 : 0);
-            result |= (uint)(p2 == ip && (p2.HasValue) ? 4 : 0);
-            result |= (uint)(p3 == ip && (p3.HasValue) ? 8 : 0);
-            result |= (uint)(p4 == ip && (p4.HasValue) ? 16 : 0);
-            result |= (uint)(p5 == ip && (p5.HasValue) ? 32 : 0);
-            result |= (uint)(p6 == ip && (p6.HasValue) ? 64 : 0);
-            result |= (uint)(p7 == ip && (p7.HasValue) ? 128 : 0);
-            result |= (uint)(p8 == ip && (p8.HasValue) ? 256 : 0);
-            result |= (uint)(p9 == ip && (p9.HasValue) ? 512 : 0);
-            result |= (uint)(p10 == ip && (p10.HasValue) ? 1024 : 0);
-            result |= (uint)(p11 == ip && (p11.HasValue) ? 2048 : 0);
-            result |= (uint)(p12 == ip && (p12.HasValue) ? 4096 : 0);
-            result |= (uint)(p13 == ip && (p13.HasValue) ? 8192 : 0);
-            result |= (uint)(p14 == ip && (p14.HasValue) ? 16384 : 0);
-            result |= (uint)(p15 == ip && (p15.HasValue) ? 32768 : 0);
+            ulong result = 0;
+            result |= (uint)(p0 == true ? 1 : 0);
+            result |= (uint)(p1 == true ? 2 : 0);
+            result |= (uint)(p2 == true ? 4 : 0);
+            result |= (uint)(p3 == true ? 8 : 0);
+            result |= (uint)(p4 == true ? 16 : 0);
+            result |= (uint)(p5 == true ? 32 : 0);
+            result |= (uint)(p6 == true ? 64 : 0);
+            result |= (uint)(p7 == true ? 128 : 0);
+            result |= (uint)(p8 == true ? 256 : 0);
+            result |= (uint)(p9 == true ? 512 : 0);
+            result |= (uint)(p10 == true ? 1024 : 0);
+            result |= (uint)(p11 == true ? 2048 : 0);
+            result |= (uint)(p12 == true ? 4096 : 0);
+            result |= (uint)(p13 == true ? 8192 : 0);
+            result |= (uint)(p14 == true ? 16384 : 0);
+            result |= (uint)(p15 == true ? 32768 : 0);
             return result;
         }
     }
