@@ -53,16 +53,15 @@ namespace VALVATOR
 
         public bool IsVideoGalleryAvailable()
         {
-            var isVisible = false;
             // The readiness flag comes back as a string and goes through ToBoolean.
             var result = valvaTorManagerAndroid.CallStatic<String>("isVideoGalleryReady");
-            isVisible = VALVATORTypesMarshaling.ToBoolean(result);
+            var isAvailable = VALVATORTypesMarshaling.ToBoolean(result);
 
             if (VALVATOR_LOG)
             {
-                Debug.Log(String.Format("[VALVATOR] O7ADVideoGalleryManager.IsVideoGalleryAvailable() = {0}", isVisible));
+                Debug.Log(String.Format("[VALVATOR] O7ADVideoGalleryManager.IsVideoGalleryAvailable() = {0}", isAvailable));
             }
-            return isVisible;
+            return isAvailable;
         }
 
         public void ShowVideoGallery(string sourceScreenName)

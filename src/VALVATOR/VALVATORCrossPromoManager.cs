@@ -107,10 +107,9 @@ namespace VALVATOR
 
         public bool IsManualNewsReady()
         {
-            bool isReady = false;
             // The Java side reports readiness as a string, converted by ToBoolean.
             String result = valvaTorManagerAndroid.CallStatic<String>("isManualNewsReady"); 
-            isReady = VALVATORTypesMarshaling.ToBoolean(result);
+            bool isReady = VALVATORTypesMarshaling.ToBoolean(result);
             if (VALVATOR_LOG)
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORCrossPromoManager.IsManualNewsReady() = {0}", isReady));
@@ -120,9 +119,8 @@ namespace VALVATOR
 
         public bool IsAutoNewsReady()
         {
-            bool isReady = false;
             String result = valvaTorManagerAndroid.CallStatic<String>("isAutoNewsReady");
-            isReady = VALVATORTypesMarshaling.ToBoolean(result);
+            bool isReady = VALVATORTypesMarshaling.ToBoolean(result);
             if (VALVATOR_LOG)
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORCrossPromoManager.IsAutoNewsReady() = {0}", isReady));

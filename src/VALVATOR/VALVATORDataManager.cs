@@ -77,9 +77,7 @@ namespace VALVATOR
 
         public string GetUDIDHash()
         {
-            // The initial value is always overwritten by the Java result.
-            String udid = "test";
-            udid = valvaTorManagerAndroid.CallStatic<string>("getUDIDHash");
+            String udid = valvaTorManagerAndroid.CallStatic<string>("getUDIDHash");
             if (VALVATOR_LOG)
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORDataManager.GetUDIDHash() = {0}", udid));
@@ -90,9 +88,7 @@ namespace VALVATOR
 
         public string GetIAPuPacks()
         {
-            // The initial null is always replaced by the Java result.
-            String iapuPacks = null;
-            iapuPacks = valvaTorManagerAndroid.CallStatic<String>("getIapuPacks");
+            String iapuPacks = valvaTorManagerAndroid.CallStatic<String>("getIapuPacks");
             if (VALVATOR_LOG)
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORDataManager.GetIAPuPacks() = {0}", iapuPacks));
@@ -115,9 +111,8 @@ namespace VALVATOR
 
         public bool MustShowEPrivacy()
         {
-            bool mustShow = false;
             String mustShowStr = valvaTorManagerAndroid.CallStatic<String>("mustShowEPrivacy");
-            mustShow = VALVATORTypesMarshaling.ToBoolean(mustShowStr);
+            bool mustShow = VALVATORTypesMarshaling.ToBoolean(mustShowStr);
             if (VALVATOR_LOG)
             {
                 // The result is not included in this log line.
@@ -128,9 +123,8 @@ namespace VALVATOR
         
         public bool MustShowPrivo()
         {
-            bool mustShow = false;
             String mustShowStr = valvaTorManagerAndroid.CallStatic<String>("mustShowPrivo");
-            mustShow = VALVATORTypesMarshaling.ToBoolean(mustShowStr);
+            bool mustShow = VALVATORTypesMarshaling.ToBoolean(mustShowStr);
             if (VALVATOR_LOG)
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORDataManager.MustShowPrivo()"));
@@ -140,10 +134,8 @@ namespace VALVATOR
         
         public string GetPrivacyURL(bool forceDefault)
         {
-            // Always replaced by the Java result, even when that result is null.
-            string privacyUrl = "https://company.example/privacy/en";
             // forceDefault is passed straight to Java as a boolean argument.
-            privacyUrl = valvaTorManagerAndroid.CallStatic<string>("getPrivacyURL", forceDefault);
+            string privacyUrl = valvaTorManagerAndroid.CallStatic<string>("getPrivacyURL", forceDefault);
             if (VALVATOR_LOG)
             {
                 Debug.Log(String.Format("[VALVATOR] VALVATORDataManager.GetPrivacyURL({0})", privacyUrl));

@@ -59,12 +59,8 @@ namespace VALVATOR
         /// <returns><c>true</c> if <see cref="VALVATOR.VALVATORGateManager"/> must show age gate; otherwise, <c>false</c>.</returns>
         public bool MustShowAgeGate()
         {
-            // The native answer is a string and is parsed with ToBoolean, which overwrites this
-            // initial value.
-            bool mustShowAgeGate = true;
-
             string res = ageGateManagerObject.CallStatic<string>("mustShowAgeGate");
-            mustShowAgeGate = VALVATORTypesMarshaling.ToBoolean(res);
+            bool mustShowAgeGate = VALVATORTypesMarshaling.ToBoolean(res);
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGateManager.MustShowAgeGate() = {0}", mustShowAgeGate));
@@ -78,10 +74,8 @@ namespace VALVATOR
         /// <returns><c>true</c> if <see cref="VALVATOR.VALVATORGateManager"/> must show gender gate; otherwise, <c>false</c>.</returns>
         public bool MustShowGenderGate()
         {
-            bool mustShowGenderGate = true;
-
             string res = ageGateManagerObject.CallStatic<string>("mustShowGenderGate");
-            mustShowGenderGate = VALVATORTypesMarshaling.ToBoolean(res);
+            bool mustShowGenderGate = VALVATORTypesMarshaling.ToBoolean(res);
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGateManager.MustShowGenderGate() = {0}", mustShowGenderGate));
@@ -129,10 +123,8 @@ namespace VALVATOR
         /// <returns><c>true</c> if user passed the age-gate; otherwise, <c>false</c>.</returns>
         public bool DidUserPassAgeGate()
         {
-            bool passed = false;
-
             string res = ageGateManagerObject.CallStatic<string>("isAgeGatePassed");
-            passed = VALVATORTypesMarshaling.ToBoolean(res);
+            bool passed = VALVATORTypesMarshaling.ToBoolean(res);
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGateManager.DidUserPassAgeGate() = {0}", passed));
@@ -162,10 +154,8 @@ namespace VALVATOR
 
         public bool MustShowCountryCodeOverrideEnabled()
         {
-            bool countryCodeOverrideEnabled = true;
-
             string res = countryCodeManagerObject.CallStatic<string>("isCountryCodeOverrideEnabled");
-            countryCodeOverrideEnabled = VALVATORTypesMarshaling.ToBoolean(res);
+            bool countryCodeOverrideEnabled = VALVATORTypesMarshaling.ToBoolean(res);
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGateManager.MustShowCountryCodeOverrideEnabled() = {0}", countryCodeOverrideEnabled));

@@ -35,10 +35,8 @@ namespace VALVATOR
 		public int MustShowGdprConsent() {
 			// The result is an int parsed from the native string, so callers must handle the whole
 			// range of codes and not only 0 and 1.
-			int returnValue = -1;
-
             string res = gdprManagerObject.CallStatic<string>("mustShowGdprConsent");
-            returnValue = VALVATORTypesMarshaling.ToInt(res);
+            int returnValue = VALVATORTypesMarshaling.ToInt(res);
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGdprManager.MustShowGdprConsent() = {0}", returnValue));
@@ -47,10 +45,8 @@ namespace VALVATOR
 		}
 
 		public bool IsGdprConsentRequired() {
-			bool returnValue = false;
-
             string res = gdprManagerObject.CallStatic<string>("isGdprConsentRequired");
-            returnValue = VALVATORTypesMarshaling.ToBoolean(res);
+            bool returnValue = VALVATORTypesMarshaling.ToBoolean(res);
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGdprManager.IsGdprConsentRequired() = {0}", returnValue));
@@ -59,11 +55,9 @@ namespace VALVATOR
 		}
 
 		public string GetGdprConsentProviders(int mode) {
-			string returnValue = string.Empty;
-
             // mode is sent to the native side as a string, and the returned provider list is
             // passed through unparsed.
-            returnValue = gdprManagerObject.CallStatic<string>("getGdprConsentProviders", mode.ToString());
+            string returnValue = gdprManagerObject.CallStatic<string>("getGdprConsentProviders", mode.ToString());
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGdprManager.GetGdprConsentProviders({0}) = {1}", mode, returnValue));
@@ -84,9 +78,7 @@ namespace VALVATOR
         }
 	
 		public bool HaveConsentForProvider(string providerName) {
-			bool returnValue = false;
-
-            returnValue = VALVATORTypesMarshaling.ToBoolean(gdprManagerObject.CallStatic<string>("haveConsentForProvider", providerName));
+            bool returnValue = VALVATORTypesMarshaling.ToBoolean(gdprManagerObject.CallStatic<string>("haveConsentForProvider", providerName));
             if (VALVATOR_LOG)
             {
                 Debug.Log(string.Format("[VALVATOR] VALVATORGdprManager.HaveConsentForProvider({0}) = {1}", providerName, returnValue));

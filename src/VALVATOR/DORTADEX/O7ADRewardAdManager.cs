@@ -70,10 +70,9 @@ namespace VALVATOR.DORTADEX
 
         public bool IsVideoLoaded()
         {
-            bool isLoaded = false;
             // The Java side returns the loaded state as a string, which ToBoolean converts.
             String result = valvaTorManagerAndroid.CallStatic<String>("isRewardVideoLoaded");
-            isLoaded = VALVATORTypesMarshaling.ToBoolean(result);
+            bool isLoaded = VALVATORTypesMarshaling.ToBoolean(result);
 
             if (VALVATOR_LOG)
             {
